@@ -1,0 +1,6 @@
+/// <summary>
+/// Callback invoked on the implementing object during refactorization.
+/// </summary>
+public interface IRefactorizationCallback {
+    void OnRefactorization();
+}
