@@ -295,9 +295,9 @@ using UnityEngine;
             }
             try
             {
-                // The Object cast lets Unity's null check skip targets whose object has been
-                // destroyed; non-Object delayables are skipped too.
-                if (data.delayable != null && data.delayable as UnityEngine.Object != null)
+                // Unity's null check on the Object cast skips targets whose object has been
+                // destroyed; non-Object delayables are always called.
+                if (data.delayable != null && !(data.delayable is UnityEngine.Object unityObject && unityObject == null))
                 {
                     data.delayable.PerformActionAtEnd(data.param, data.totalTime);
                 }

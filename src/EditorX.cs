@@ -1,14 +1,14 @@
 using System;
 using Magic;
-using Magic.Colors;
-using Magic.Data;
 
 using Magic.Helpers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Char = Magic.Data.Char;
 
 #if UNITY_EDITOR
+using Magic.Colors;
+using Magic.Data;
+using Char = Magic.Data.Char;
 using UnityEditor;
 using UnityEditorInternal;
 using UnityEngine.UI;

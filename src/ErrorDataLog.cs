@@ -62,34 +62,34 @@ public class ErrorDataLog
 
 
     /// <summary>
-    /// Nothing is null-checked here: both logs need all five lists created, or a foreach throws
-    /// NullReferenceException.
+    /// Each list the other log has goes through AddError, which creates a list missing here; a list
+    /// the other log lacks is skipped.
     /// </summary>
     public void Add(ErrorDataLog errorDataLog)
     {
-        foreach (var error in errorDataLog.animErrors)
+        foreach (var error in errorDataLog.animErrors ?? new List<string>())
         {
-            animErrors.AddUniqueList(error);
+            AddError(ErrorLog.Anim, error);
         }
         
-        foreach (var error in errorDataLog.bundleErrors)
+        foreach (var error in errorDataLog.bundleErrors ?? new List<string>())
         {
-            bundleErrors.AddUniqueList(error);
+            AddError(ErrorLog.Bundle, error);
         }
         
-        foreach (var error in errorDataLog.fxErrors)
+        foreach (var error in errorDataLog.fxErrors ?? new List<string>())
         {
-            fxErrors.AddUniqueList(error);
+            AddError(ErrorLog.Fx, error);
         }
         
-        foreach (var error in errorDataLog.soundErrors)
+        foreach (var error in errorDataLog.soundErrors ?? new List<string>())
         {
-            soundErrors.AddUniqueList(error);
+            AddError(ErrorLog.Sound, error);
         }
         
-        foreach (var error in errorDataLog.otherErrors)
+        foreach (var error in errorDataLog.otherErrors ?? new List<string>())
         {
-            otherErrors.AddUniqueList(error);
+            AddError(ErrorLog.Other, error);
         }
     }
 }

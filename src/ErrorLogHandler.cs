@@ -45,9 +45,8 @@ public class ErrorLogHandler
     {
         string filePath = Application.dataPath + "/../debugLog.txt";
 
-        // OpenOrCreate does not truncate, so a shorter session overwrites only the start of an
-        // older, longer file and leaves its tail in place.
-        m_FileStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+        // Create truncates, so the file holds this session's lines only.
+        m_FileStream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
         m_StreamWriter = new StreamWriter(m_FileStream);
 
         data = new ErrorData();
@@ -115,8 +114,8 @@ public class ErrorLogHandler
     }
 
     /// <summary>
-    /// Routes through the same sorting as HandleLog, but without the Bundle prefix check and
-    /// without adding prefixes to keyword matches.
+    /// Routes through the same sorting as HandleLog, but without adding prefixes to keyword
+    /// matches.
     /// </summary>
     public void LogFormat(LogType logType, Object context, string format, params object[] args)
     {
@@ -128,6 +127,8 @@ public class ErrorLogHandler
                 AddError(scene, log, ErrorLog.Anim);
             else if (log.StartsWith(ErrorMarkupFx))
                 AddError(scene, log, ErrorLog.Fx);
+            else if (log.StartsWith(ErrorMarkupBundle))
+                AddError(scene, log, ErrorLog.Bundle);
             else if (log.StartsWith(ErrorMarkupSound))
                 AddError(scene, log, ErrorLog.Sound);
             else

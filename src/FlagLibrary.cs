@@ -76,8 +76,8 @@ public abstract class GenericFlagToDataList<T, U> where T : class where U : Flag
     }
 
     /// <summary>
-    /// cacheBestFlag is not read; CurrentFlag is set on every successful match, even from
-    /// GetDataDependingOnFlags.
+    /// CurrentFlag is set on a successful match only when cacheBestFlag is true, so
+    /// GetDataDependingOnFlags leaves it unchanged.
     /// </summary>
     T GetBestFlagToActivate(List<Flag> flags, bool cacheBestFlag)
     {
@@ -111,7 +111,8 @@ public abstract class GenericFlagToDataList<T, U> where T : class where U : Flag
         if (val == null)
             return null;
 
-        CurrentFlag = val.flag;
+        if (cacheBestFlag)
+            CurrentFlag = val.flag;
         return val.data;
     }
 

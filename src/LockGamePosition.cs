@@ -48,11 +48,11 @@ public class LockGamePosition : MonoBehaviour
     {
         trans = gameObject.GetComponent<Transform>();
         // With keepFromStart, locked axes hold the values captured here, not the typed values;
-        // each re-enable captures them afresh.
+        // each re-enable captures them afresh, in the space LateUpdate writes them back.
         if (keepFromStart)
         {
-            InitialPosition = trans.position;
-            InitialRotation = trans.rotation.eulerAngles;
+            InitialPosition = isWorldPosition ? trans.position : trans.localPosition;
+            InitialRotation = isWorldRotation ? trans.rotation.eulerAngles : trans.localRotation.eulerAngles;
             InitialScale    = trans.localScale;
         }
 
@@ -141,14 +141,14 @@ public class LockGamePosition : MonoBehaviour
         else
             trans.localPosition = pos;
 
-        // Divides by each ancestor's absolute scale so the world size equals the locked value,
-        // e.g. 1 under parents of 2 and 4 gives 0.125; signs are ignored, so a negative parent
-        // still flips.
+        // Divides the locked axes by each ancestor's absolute scale so the world size equals the
+        // locked value, e.g. 1 under parents of 2 and 4 gives 0.125; signs are ignored, so a
+        // negative parent still flips. Unlocked axes keep their local value.
         if (isIgnoringParentLocalScale)
         {
             for (Transform p = trans.parent; p != null ; p = p.parent)
             {
-                sca = new Vector3(sca.x / Mathf.Abs(p.localScale.x), sca.y / Mathf.Abs(p.localScale.y), sca.z / Mathf.Abs(p.localScale.z));
+                sca = new Vector3(lockXScale ? sca.x / Mathf.Abs(p.localScale.x) : sca.x, lockYScale ? sca.y / Mathf.Abs(p.localScale.y) : sca.y, lockZScale ? sca.z / Mathf.Abs(p.localScale.z) : sca.z);
             }
 
             trans.localScale = sca;

@@ -47,12 +47,12 @@ public abstract class ObjectDependyMap<TKey, TValue> : Dictionary<TKey, TValue>,
 
     /// <summary>
     /// The map is emptied first, then filled by the method named Serialize, which copies the stored
-    /// pairs back in; the names read swapped.
+    /// pairs back in.
     /// </summary>
     public void OnAfterDeserialize()
     {
         Clear();
-        Deserialize();
+        Serialize();
     }
 
     /// <summary>
@@ -62,7 +62,7 @@ public abstract class ObjectDependyMap<TKey, TValue> : Dictionary<TKey, TValue>,
     public void OnBeforeSerialize()
     {
         serializedEntries.Clear();
-        Serialize();
+        Deserialize();
     }
 
     protected virtual void Deserialize()

@@ -591,21 +591,18 @@ namespace Magic.Helpers
             int closest = -1;
             float shortest = float.MaxValue;
             float diff;
-            int i = 0;
             for (int j = 0; j < points.Count; j++)
             {
-                // The empty tag means no exclusion. Note that i counts only the entries that are
-                // not excluded, so when any entry is skipped the returned index does not line up
-                // with positions in points.
+                // The empty tag means no exclusion. The returned index is the entry's position in
+                // points.
                 if (tagException =="" || !points[j].CompareTag(tagException))
                 {
                     diff = (points[j].transform.position - target).sqrMagnitude;
                     if (diff < shortest)
                     {
                         shortest = diff;
-                        closest = i;
+                        closest = j;
                     }
-                    i++;
                 }    
             }
             return closest;
@@ -980,12 +977,14 @@ namespace Magic.Helpers
 
             if (converge.x < Mathf.Min(lineA1.x, lineA2.x) || converge.x > Mathf.Max(lineA1.x, lineA2.x)) return false;
             if (converge.x < Mathf.Min(lineB3.x, lineB4.x) || converge.x > Mathf.Max(lineB3.x, lineB4.x)) return false;
+            if (converge.y < Mathf.Min(lineA1.y, lineA2.y) || converge.y > Mathf.Max(lineA1.y, lineA2.y)) return false;
+            if (converge.y < Mathf.Min(lineB3.y, lineB4.y) || converge.y > Mathf.Max(lineB3.y, lineB4.y)) return false;
 
             intersectionPoint = converge;
 
-            // Only the x ranges of both segments are checked, so the point must lie within both
-            // segments' x spans. A hit exactly at lineA1 or lineA2 still writes intersectionPoint
-            // but returns false, so a caller may see a changed point with a false result.
+            // The x and y ranges of both segments are checked, so the point must lie within both
+            // segments. A hit exactly at lineA1 or lineA2 still writes intersectionPoint but
+            // returns false, so a caller may see a changed point with a false result.
             return converge != lineA1 && converge != lineA2;//touching the first point doesn't count
         }
         #endregion intersection

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Half = System.Half;
 
 namespace Magic.Helpers
 {

@@ -84,7 +84,7 @@ namespace Magic.Helpers
         /// <param name="time"></param>
         /// <param name="unscaled"></param>
         /// <param name="id"></param>
-        public static DelayableManager.DelayableData RunAfter(Action action, float time, bool unscaled = false, string id = "") {
+        public static DelayableManager.DelayableData RunAfter(Action action, float time = 0, bool unscaled = false, string id = "") {
             // A null action schedules nothing and returns null.
             if (action == null) return null;
             return DelayableManager.AddDelayable(action, time, unscaled, id);
