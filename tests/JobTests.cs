@@ -630,6 +630,7 @@ public class JobTests : PlayerTest
         Assert.Equal(new[] { "Given target (type: System.String) is not a delegate type" }, errors);
     }
 
+#pragma warning disable CS0649 // read only through their attributes
     class Marked
     {
         [ShowOnCondition("isOn", true)] public int shown;
@@ -641,6 +642,7 @@ public class JobTests : PlayerTest
         [ImportantField(ImportantFieldSettings.ExcludeInRexflection)] public int important;
         [IconHandler, Layer, UniqueFlagCategory, BitMask] public int markers;
     }
+#pragma warning restore CS0649
 
     [Fact]
     public void J27_InspectorMarkers()
