@@ -47,7 +47,7 @@ public abstract class ObjectDependyMap<TKey, TValue> : Dictionary<TKey, TValue>,
 
     /// <summary>
     /// The map is emptied first, then filled by the method named Serialize, which copies the stored
-    /// pairs back in.
+    /// pairs back in; the names read swapped.
     /// </summary>
     public void OnAfterDeserialize()
     {
