@@ -85,7 +85,7 @@ namespace UnityEngine
         public static void Quit()
         {
             SendToBehaviours("OnApplicationQuit", false);
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
+            DestroyRoots(go => true);
             Application.isPlaying = false;
         }
 
@@ -94,7 +94,7 @@ namespace UnityEngine
 
         static void Reset()
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
+            DestroyRoots(go => true);
             objects.Clear();
             components.Clear();
             coroutines.Clear();
@@ -256,6 +256,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Destroys at once each root object that matches, with its children.</summary>
+        static void DestroyRoots(Func<GameObject, bool> match)
+        {
+            foreach (var go in objects.Where(o => o.transform.parent == null && match(o)).ToList()) DestroyNow(go);
+        }
+
         static void DestroyComponent(Component component, bool active)
         {
             if (active && component is Behaviour behaviour && behaviour.enabled && component.awoken) Send(component, "OnDisable");
@@ -277,7 +283,7 @@ namespace UnityEngine
         internal static Scene LoadScene(string sceneName)
         {
             var old = activeScene;
-            foreach (var go in objects.Where(o => o.transform.parent == null && o.sceneData == old).ToList()) DestroyNow(go);
+            DestroyRoots(go => go.sceneData == old);
             activeScene = new SceneData(sceneName);
             return new Scene(old);
         }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine, not the real one: vectors, quaternions, colours, bounds and the
 // math helpers, with the rules of Unity's documentation (left-handed, degrees, Z-X-Y Euler order).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -254,6 +256,14 @@ namespace UnityEngine
         public Vector3 max => center + extents;
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+
+        /// <summary>The smallest box holding every point (at least one).</summary>
+        internal static Bounds Enclosing(IReadOnlyCollection<Vector3> points)
+        {
+            var min = new Vector3(points.Min(p => p.x), points.Min(p => p.y), points.Min(p => p.z));
+            var max = new Vector3(points.Max(p => p.x), points.Max(p => p.y), points.Max(p => p.z));
+            return new Bounds((min + max) * 0.5f, max - min);
+        }
 
         public bool Contains(Vector3 point) =>
             point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;

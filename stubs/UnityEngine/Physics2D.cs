@@ -29,10 +29,9 @@ namespace UnityEngine
         internal override Bounds WorldBounds()
         {
             var corners = new[] { -0.5f, 0.5f }.SelectMany(sx => new[] { -0.5f, 0.5f },
-                (sx, sy) => transform.TransformPoint(offset + new Vector2(size.x * sx, size.y * sy))).ToList();
-            var min = new Vector3(corners.Min(c => c.x), corners.Min(c => c.y), transform.position.z);
-            var max = new Vector3(corners.Max(c => c.x), corners.Max(c => c.y), transform.position.z);
-            return new Bounds((min + max) * 0.5f, max - min);
+                (sx, sy) => transform.TransformPoint(offset + new Vector2(size.x * sx, size.y * sy)))
+                .Select(c => new Vector3(c.x, c.y, transform.position.z));
+            return Bounds.Enclosing(corners.ToList());
         }
 
         /// <summary>The point itself when inside the box, else the nearest point of its outline.</summary>
