@@ -364,7 +364,7 @@ public class RuleTests : PlayerTest
     // Geometry
 
     [Fact]
-    public void MagicGeometry_IndexesSkipTaggedPoints_AndSegmentsMustMeetInY()
+    public void MagicGeometry_IndexesSkipTaggedPoints_SegmentsMustMeetInY_AndClockwiseTurnsUpToRight()
     {
         var tagged = new GameObject("A") { tag = "X" };
         var far = new GameObject("B");
@@ -381,6 +381,9 @@ public class RuleTests : PlayerTest
         Assert.False(MagicGeometry.IsSegmentIntersect(new Vector2(0, 0), new Vector2(2, 0), new Vector2(0, -1), new Vector2(0, 1), ref hit));
         Assert.True(hit == Vector2.zero);
         Assert.False(MagicGeometry.IsSegmentIntersect(new Vector2(0, 0), new Vector2(2, 0), new Vector2(0, 1), new Vector2(2, 1), ref hit));
+
+        Assert.Equal((90f, 270f), (MagicGeometry.GetClockWiseAngleBetween(Vector3.up, Vector3.right), MagicGeometry.GetClockWiseAngleBetween(Vector3.right, Vector3.up)));
+        Assert.Equal((270f, 90f), (MagicGeometry.GetCounterClockWiseAngleBetween(Vector3.up, Vector3.right), MagicGeometry.GetCounterClockWiseAngleBetween(Vector3.right, Vector3.up)));
     }
 
     // Transform lock

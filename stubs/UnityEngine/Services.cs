@@ -221,8 +221,8 @@ namespace UnityEngine.Profiling
     /// <summary>Memory figures of the .NET runtime that runs the stand-in.</summary>
     public static class Profiler
     {
-        public static long GetTotalAllocatedMemoryLong() => GC.GetGCMemoryInfo().TotalCommittedBytes;
-        public static long usedHeapSizeLong => GC.GetGCMemoryInfo().HeapSizeBytes;
+        public static long GetTotalAllocatedMemoryLong() => Environment.WorkingSet;
+        public static long usedHeapSizeLong => GC.GetTotalMemory(false);
         public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
     }
 }

@@ -780,9 +780,9 @@ namespace Magic.Helpers
         {
             float angle = Vector3.Angle(a, b);
 
-            // Mathf.Sign returns 1 for 0, so parallel or opposite vectors go down the first
-            // branch.
-            if (Mathf.Sign(Vector3.Dot(Vector3.forward, Vector3.Cross(a, b))) > 0)
+            // Mathf.Sign returns 1 for 0, so parallel or opposite vectors go down the second
+            // branch: 360 when the vectors match, 180 when they are opposite.
+            if (Mathf.Sign(Vector3.Dot(Vector3.forward, Vector3.Cross(a, b))) < 0)
                 return angle;
             else
                 return 360 - angle;
@@ -797,9 +797,9 @@ namespace Magic.Helpers
         {
             float angle = Vector3.Angle(a, b);
 
-            // A zero cross product gives sign 1, so this returns 360 - angle, which is 360 when
-            // the vectors match.
-            if (Mathf.Sign(Vector3.Dot(Vector3.forward, Vector3.Cross(a, b))) < 0)
+            // A zero cross product gives sign 1, so this returns angle, which is 0 when the
+            // vectors match.
+            if (Mathf.Sign(Vector3.Dot(Vector3.forward, Vector3.Cross(a, b))) > 0)
                 return angle;
             else
                 return 360 - angle;
