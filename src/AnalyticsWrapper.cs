@@ -66,10 +66,12 @@ public static class AnalyticsWrapper
                 buffers.Add(eventName, buffer);
             }
 
-            // At most the first 10 parameters of a call are written; extras are dropped silently.
+            // At most the first 10 parameters of a call are written, and the buffer never holds
+            // more than 10 names; extras are dropped silently.
             for (int i = 0; i < data.Length && i < MaxCustomEventParam; i++)
             {
-                buffer[data[i].name] = data[i].value;
+                if (buffer.Count < MaxCustomEventParam || buffer.ContainsKey(data[i].name))
+                    buffer[data[i].name] = data[i].value;
             }
         }
 

@@ -229,8 +229,8 @@ using UnityEngine;
                 if (activeDeleyable[i].infinite)
                 {
                     activeDeleyable[i].currentTime += (activeDeleyable[i].unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
-                    // Exceptions from per-frame callbacks are swallowed so one failing entry can't
-                    // stop the others.
+                    // Exceptions from per-frame callbacks are logged and caught so one failing entry
+                    // can't stop the others.
                     try
                     {
                         if (activeDeleyable[i].everyFrame && activeDeleyable[i].delayable != null)
@@ -238,8 +238,9 @@ using UnityEngine;
                             activeDeleyable[i].delayable.PerformActionEveryFrame(activeDeleyable[i].param, activeDeleyable[i].currentTime,activeDeleyable[i].totalTime);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        MagicDebug.DebugLogException(e);
                     }
                 }
                 else if (activeDeleyable[i].currentTime <= 0)
@@ -257,8 +258,9 @@ using UnityEngine;
                             activeDeleyable[i].delayable.PerformActionEveryFrame(activeDeleyable[i].param, activeDeleyable[i].currentTime, activeDeleyable[i].totalTime);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        MagicDebug.DebugLogException(e);
                     }
                     // Decrement happens after the callback, so the callback first sees the full
                     // totalTime. Example: time 1 at 0.25s steps calls back with 1, 0.75, 0.5, 0.25

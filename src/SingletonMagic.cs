@@ -16,9 +16,17 @@ public abstract class SingletonMagic<T> : MonoBehaviour where T : SingletonMagic
     [NonSerialized]
     private static bool isQuitting = false;
 
+    /// <summary>
+    /// Looks the instance up in the scene when none has registered yet; singletonNoGet does not.
+    /// </summary>
     public static T singleton
     {
-        get { return _instance; }
+        get
+        {
+            if (_instance == null)
+                FindInstanceInScene();
+            return _instance;
+        }
     }
 
     public static T singletonNoGet
@@ -89,9 +97,17 @@ public abstract class SingletonNoEdit<T> : MonoBehaviour where T : SingletonNoEd
 {
     private static T _instance;
 
+    /// <summary>
+    /// Looks the instance up in the scene when none has registered yet; singletonNoGet does not.
+    /// </summary>
     public static T singleton
     {
-        get { return _instance; }
+        get
+        {
+            if (_instance == null)
+                FindInstanceInScene();
+            return _instance;
+        }
     }
 
     public static T singletonNoGet

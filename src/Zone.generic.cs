@@ -41,8 +41,9 @@ public class Zone<T> : MonoBehaviour where T : Zone<T>
             mainCamTransform = (Camera.main.transform);
         }
 
-        // Cached so Update multiplies instead of dividing each frame.
-        blendSizeInv = 1f / blendSize;
+        // Cached so Update multiplies instead of dividing each frame. A blend of 0 is a hard edge:
+        // 1 inside the collider, 0 outside.
+        blendSizeInv = blendSize > 0f ? 1f / blendSize : float.MaxValue;
 
         if (This == null)
         {
@@ -142,9 +143,9 @@ public class Zone<T> : MonoBehaviour where T : Zone<T>
     private void UpdateBounds()
     {
         // Grows the box by blendSize on every side, e.g. size 4x2 with blend 10 gives 24x22; size
-        // is the collider's own size, without object scale.
+        // is the collider's world size, with object scale.
         bounds.center = boxCollider2D.bounds.center;
-        var offset = boxCollider2D.size;
+        var offset = boxCollider2D.bounds.size;
         bounds.size = new Vector3(offset.x + (blendSize * 2f), offset.y + (blendSize * 2f), 1f);
     }
 

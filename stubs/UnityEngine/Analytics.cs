@@ -25,6 +25,8 @@ namespace UnityEngine.Analytics
 
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
+            // As documented, an event carries at most 10 parameters.
+            if (eventData != null && eventData.Count > 10) return AnalyticsResult.TooManyItems;
             if (result == AnalyticsResult.Ok)
                 sentEvents.Add(new KeyValuePair<string, Dictionary<string, object>>(customEventName,
                     eventData == null ? null : new Dictionary<string, object>(eventData)));

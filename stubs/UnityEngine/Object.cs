@@ -145,7 +145,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null) routine.done = true;
+            // Only a coroutine running on this behaviour is stopped.
+            if (routine != null && routine.owner == (object)this) routine.done = true;
         }
 
         public void StopAllCoroutines() => Engine.StopCoroutines(this);

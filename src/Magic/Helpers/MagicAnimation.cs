@@ -32,8 +32,9 @@ namespace Magic.Helpers {
             while(t <= 1f) {
                 // t is not clamped and can pass 1 on the last frame. Vector3.Lerp clamps, so the
                 // final position is exactly endPos. The loop runs until t exceeds 1, so there is
-                // always one frame at the end. A timeToMove of zero makes t infinity at once.
-                t = (Time.time - startTime) / timeToMove;
+                // always one frame at the end. A timeToMove of zero or less makes t infinity at
+                // once.
+                t = timeToMove > 0 ? (Time.time - startTime) / timeToMove : float.PositiveInfinity;
                 toMove.position = Vector3.Lerp(startPos, endPos, t);
                 yield return null;
             }
@@ -47,7 +48,7 @@ namespace Magic.Helpers {
             var t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToMove;
+                t = timeToMove > 0 ? (Time.time - startTime) / timeToMove : float.PositiveInfinity;
                 switch(coordinate) {
                     case MagicMath.Coordinate.x:
                         // Only the chosen axis comes from the start position. The other two are
@@ -88,7 +89,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToRot;
+                t = timeToRot > 0 ? (Time.time - startTime) / timeToRot : float.PositiveInfinity;
                 toRot.rotation = Quaternion.Lerp(startRot, endRot, t);
                 yield return null;
             }
@@ -103,7 +104,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToRot;
+                t = timeToRot > 0 ? (Time.time - startTime) / timeToRot : float.PositiveInfinity;
                 toRot.rotation = Quaternion.Lerp(startRot, endRot, t);
                 yield return null;
             }
@@ -116,7 +117,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToChange;
+                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
 
                 // The curve output is treated as a fraction of the start-to-end distance and is
                 // not clamped. A curve that goes above 1 overshoots the end scale, and a value of
@@ -141,7 +142,7 @@ namespace Magic.Helpers {
                 // scale in place and resumes later without a jump. A null condition behaves like
                 // the plain version.
                 if(condition == null || condition()) {
-                    t = time / timeToChange;
+                    t = timeToChange > 0 ? time / timeToChange : float.PositiveInfinity;
 
                     if(curveToFollow != null) {
                         Vector3 localEnd = (endScale - startScale);
@@ -165,7 +166,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToChange;
+                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
 
                 if(curveToFollow != null) {
                     float localEnd = (endValue - start);
@@ -187,7 +188,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = (Time.time - startTime) / timeToChange;
+                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
 
                 if(curveToFollow != null) {
                     Vector3 localEnd = (endScale - startScale);
@@ -254,7 +255,7 @@ namespace Magic.Helpers {
                         // t is recomputed per renderer, but every renderer reads the same clock
                         // within a frame, so they all share one value. An empty collection skips
                         // the fade but still deactivates.
-                        t = ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade;
+                        t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
                         // Only alpha is lerped. RGB is read back from the renderer each frame, so
                         // colour changes made elsewhere are kept.
                         rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
@@ -379,11 +380,10 @@ namespace Magic.Helpers {
                 float t = 0f;
 
                 while(t <= 1f) {
+                    // Destroyed entries are skipped; t advances even when every entry is destroyed.
+                    t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
                     foreach(var rend in renderers) {
-                        // Destroyed entries are skipped. If every entry is destroyed, t never
-                        // advances and the loop never ends.
                         if(rend) {
-                            t = ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade;
                             rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
                         }
                     }
@@ -403,9 +403,9 @@ namespace Magic.Helpers {
                 float t = 0f;
 
                 while(t <= 1f) {
+                    t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
                     foreach(var rend in renderers) {
                         if(rend) {
-                            t = ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade;
                             rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
                         }
                     }
@@ -424,7 +424,7 @@ namespace Magic.Helpers {
 
                 while(t <= 1f) {
                     foreach(var rend in renderers) {
-                        t = ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade;
+                        t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
                         // Reading material creates a per-renderer material instance, so the fade
                         // does not touch the shared material.
                         rend.material.color = Color.Lerp(new Color(rend.material.color.r, rend.material.color.g, rend.material.color.b, startingAlpha), new Color(rend.material.color.r, rend.material.color.g, rend.material.color.b, newAlpha), t);
@@ -444,7 +444,7 @@ namespace Magic.Helpers {
                 float t = 0f;
 
                 while(t <= 1f) {
-                    t = (Time.time - startTime) / timeToFade;
+                    t = timeToFade > 0 ? (Time.time - startTime) / timeToFade : float.PositiveInfinity;
                     mat.SetFloat(paramID, Mathf.Lerp(startingAlpha, newAlpha, t));
                     yield return null;//Wait for this frame to finish
                 }
@@ -456,7 +456,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade;
+                t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
                 txt.color = Color.Lerp(new Color(txt.color.r, txt.color.g, txt.color.b, startingAlpha), new Color(txt.color.r, txt.color.g, txt.color.b, newAlpha), t);
                 yield return realTime ? waitRealTime : null;//Wait for this frame to finish
             }
@@ -476,7 +476,7 @@ namespace Magic.Helpers {
             // timeToFade.
             if(startingWeight != newWeight) {
                 while(t <= 1f) {
-                    t = (Time.time - startTime) / timeToFade;
+                    t = timeToFade > 0 ? (Time.time - startTime) / timeToFade : float.PositiveInfinity;
                     animator.SetLayerWeight(layer, Mathf.Lerp(startingWeight, newWeight, t));
                     yield return null;//Wait for this frame to finish
                 }

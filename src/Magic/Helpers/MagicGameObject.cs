@@ -385,7 +385,16 @@ namespace Magic.Helpers
 
         public static void Destroy(GameObject go, bool allowDestroyingAsset = false)
         {
-            UnityEngine.Object.Destroy(go);
+            // Object.Destroy is not allowed outside play mode, so edit-mode calls destroy
+            // immediately instead.
+            if (Application.isPlaying)
+            {
+                UnityEngine.Object.Destroy(go);
+            }
+            else
+            {
+                UnityEngine.Object.DestroyImmediate(go, allowDestroyingAsset);
+            }
         }
 
         /// <summary>
@@ -546,14 +555,14 @@ namespace Magic.Helpers
             // detecting itself. It stays off until nothing in the layer overlaps.
             col.enabled = false;
 
-            var result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, 90,
+            var result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, col.transform.eulerAngles.z,
                 Vector2.down, 0.1f, 1 << layer);
 
             while (result != null && result.Count() > 0)
             {
                 // The overlap is polled every 0.2 seconds rather than every frame.
                 yield return new WaitForSeconds(0.2f);
-                result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, 90,
+                result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, col.transform.eulerAngles.z,
                 Vector2.down, 0.1f, 1 << layer);
             }
 
@@ -572,13 +581,13 @@ namespace Magic.Helpers
             // started from a different, active MonoBehaviour.
             col.gameObject.SetActive(false);
 
-            var result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, 90,
+            var result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, col.transform.eulerAngles.z,
                 Vector2.down, 0.1f, 1 << layer);
 
             while (result != null && result.Count() > 0)
             {
                 yield return new WaitForSeconds(0.2f);
-                result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, 90,
+                result = Physics2D.BoxCastAll(col.gameObject.transform.position + (Vector3) col.offset, col.size, col.transform.eulerAngles.z,
                 Vector2.down, 0.1f, 1 << layer);
             }
 
@@ -606,13 +615,13 @@ namespace Magic.Helpers
             yield return new WaitForSeconds(0.2f);
 
             // Bounds are axis-aligned, so the cast uses angle 0 with the size captured above,
-            // centred on the collider's current bounds.
-            var result = Physics2D.BoxCastAll(col.bounds.center, boxSize, 0f, Vector2.down, 0.1f, 1 << layer);
+            // centred on the collider's current position, which a disabled collider still has.
+            var result = Physics2D.BoxCastAll(col.transform.TransformPoint(col.offset), boxSize, 0f, Vector2.down, 0.1f, 1 << layer);
 
             while (result != null && result.Count() > 0)
             {
                 yield return new WaitForSeconds(0.2f);
-                result = Physics2D.BoxCastAll(col.bounds.center, boxSize, 0f, Vector2.down, 0.1f, 1 << layer);
+                result = Physics2D.BoxCastAll(col.transform.TransformPoint(col.offset), boxSize, 0f, Vector2.down, 0.1f, 1 << layer);
             }
 
             // The wait for clearance still happens when no action is given.

@@ -247,10 +247,11 @@ namespace Magic.Helpers
 
                 return Vector2.zero;
             }
-            // The offset is rotated first and then scaled by lossyScale on each axis, both in
-            // world space, and then added to the position. Only x and y are used.
-            var offset = (Vector2)(col.transform.rotation * col.offset);
+            // The offset is scaled by lossyScale on each axis in the collider's own space, then
+            // rotated, and then added to the position. Only x and y are used.
+            var offset = col.offset;
             offset.Scale(col.transform.lossyScale);
+            offset = (Vector2)(col.transform.rotation * offset);
             return (Vector2)col.transform.position + offset;
         }
 
@@ -329,11 +330,13 @@ namespace Magic.Helpers
             var centerBox = box.GetCenter();
             // dots is the corner at +up and +right from the center. A is reached by stepping back
             // along right, and B by stepping back along up, so A and B are the two corners next to
-            // dots. The extents come from the axis-aligned world bounds, so a rotated box tests
-            // against a larger rectangle than its own shape.
-            var dots = centerBox + (Vector2)box.transform.up * box.bounds.extents.y + (Vector2)box.transform.right * box.bounds.extents.x;
-            var A = dots + (Vector2)box.transform.right * -2 * box.bounds.extents.x;
-            var B = dots + (Vector2)box.transform.up * -2 * box.bounds.extents.y;
+            // dots. The extents are the box's own half size with the object's scale, so a rotated
+            // box tests against its own shape.
+            var extents = box.size * 0.5f;
+            extents.Scale(box.transform.lossyScale);
+            var dots = centerBox + (Vector2)box.transform.up * extents.y + (Vector2)box.transform.right * extents.x;
+            var A = dots + (Vector2)box.transform.right * -2 * extents.x;
+            var B = dots + (Vector2)box.transform.up * -2 * extents.y;
             return isInsideSquareV2(dots, A, B, toTest);
         }
         [Obsolete]
@@ -837,8 +840,8 @@ namespace Magic.Helpers
             Vector2 AB = B - A;
             float magnitudeAB = AB.SqrMagnitude();     //SQUARED MAGNITUDE OF AB
             float ABAPproduct = Vector2.Dot(AP, AB);    //THE DOT PRODUCT OF AP AND AB
-            // When A equals B this divides by zero and gives NaN or infinity, and unlike
-            // ClosestPointOnSegment there is no guard here.
+            // When A equals B the segment is a point, as in ClosestPointOnSegment.
+            if (magnitudeAB == 0) return A;
             float distance = ABAPproduct / magnitudeAB; //THE NORMALIZED "DISTANCE" FROM A TO YOUR CLOSEST POINT
 
             if (distance < 0)     //FO THE CHECK TO SEE IF P PROJECTS OVER THE LINE
@@ -998,10 +1001,10 @@ namespace Magic.Helpers
         /// <returns></returns>
         public static Vector2 WorldToCanvasPosition(RectTransform canvas, Camera camera, Vector3 position)
         {
-            // The z of position is dropped before projecting. Viewport 0..1 is scaled to the
+            // The point is projected with its depth. Viewport 0..1 is scaled to the
             // canvas size and then shifted by the pivot, so with pivot 0.5 and width 800 a
             // viewport x of 0.5 maps to 0.
-            Vector2 result = camera.WorldToViewportPoint((Vector2)position);
+            Vector2 result = camera.WorldToViewportPoint(position);
 
             result.x *= canvas.sizeDelta.x;
             result.y *= canvas.sizeDelta.y;

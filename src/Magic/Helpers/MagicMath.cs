@@ -343,12 +343,12 @@ namespace Magic.Helpers
         
         
         /// <summary>
-        /// Box-Muller transform. Using 1 - Random.value avoids u1 = 0 when Random.value returns 0,
-        /// which would make Log(u1) infinite; 6.28318548 is 2π as a float.
+        /// Box-Muller transform. Random.value can return 1, which would make u1 = 0 and Log(u1)
+        /// infinite, so u1 is kept above 0; 6.28318548 is 2π as a float.
         /// </summary>
         public static float RandomGaussian(float mean, float standardDeviation)
         {
-            var u1 = 1f - Random.value;
+            var u1 = Mathf.Max(1f - Random.value, float.Epsilon);
             
             var u2 = 1f - Random.value;
             

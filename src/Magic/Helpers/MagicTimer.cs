@@ -16,6 +16,7 @@ namespace Magic.Helpers
         private float remainningTime = 0.0f;
         private float elapsedTime = 0.0f;
         private Coroutine run;
+        private MonoBehaviour runner;
 
         private bool useFixedUpdate = false;
         private WaitForFixedUpdate waitFixUpt = new WaitForFixedUpdate();
@@ -48,11 +49,12 @@ namespace Magic.Helpers
 
 
             // Stops the previous coroutine so the same timer is not advanced twice per frame.
-            if (behavior != null && timer.run != null)
+            if (timer.runner != null && timer.run != null)
             {
-                behavior.StopCoroutine(timer.run);
+                timer.runner.StopCoroutine(timer.run);
             }
             timer.useFixedUpdate = useFixUpt;
+            timer.runner = behavior;
             timer.run = behavior.StartCoroutine(timer.TimerRoutine());
             return timer;
         }
@@ -180,10 +182,11 @@ namespace Magic.Helpers
             // Without a behaviour, any existing coroutine keeps ticking this timer.
             if(behavior != null)
             {
-                if (run != null)
+                if (runner != null && run != null)
                 {
-                    behavior.StopCoroutine(run);
+                    runner.StopCoroutine(run);
                 }
+                runner = behavior;
                 run = behavior.StartCoroutine(TimerRoutine());
             }
             

@@ -245,7 +245,7 @@ namespace Magic.Helpers
             {
                 for (int i = 0; i < myList.Count; ++i)
                 {
-                    if (myList[i].Equals(val))
+                    if (myList[i] != null && myList[i].Equals(val))
                     {
                         myList.RemoveAt(i);
                         break;
