@@ -8,6 +8,14 @@ using UnityEngine.UI;
 
 namespace Magic.Helpers {
     public static class MagicAnimation {
+        /// <summary>
+        /// Elapsed time as a fraction of the duration; a duration of zero or less gives infinity,
+        /// so the interpolation lands on its end value at once and the loop ends.
+        /// </summary>
+        static float ElapsedRatio(float elapsed, float duration) {
+            return duration > 0 ? elapsed / duration : float.PositiveInfinity;
+        }
+
         #region Animator Coroutine
         public static IEnumerator PlayAnimatorStateWhenPossible(Animator animator, string state, float blend = 0, int index = 0) {
             // Returns at once if the animator is gone or the layer has no such state, so CrossFade
@@ -34,7 +42,7 @@ namespace Magic.Helpers {
                 // final position is exactly endPos. The loop runs until t exceeds 1, so there is
                 // always one frame at the end. A timeToMove of zero or less makes t infinity at
                 // once.
-                t = timeToMove > 0 ? (Time.time - startTime) / timeToMove : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToMove);
                 toMove.position = Vector3.Lerp(startPos, endPos, t);
                 yield return null;
             }
@@ -48,7 +56,7 @@ namespace Magic.Helpers {
             var t = 0f;
 
             while(t <= 1f) {
-                t = timeToMove > 0 ? (Time.time - startTime) / timeToMove : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToMove);
                 switch(coordinate) {
                     case MagicMath.Coordinate.x:
                         // Only the chosen axis comes from the start position. The other two are
@@ -89,7 +97,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToRot > 0 ? (Time.time - startTime) / timeToRot : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToRot);
                 toRot.rotation = Quaternion.Lerp(startRot, endRot, t);
                 yield return null;
             }
@@ -104,7 +112,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToRot > 0 ? (Time.time - startTime) / timeToRot : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToRot);
                 toRot.rotation = Quaternion.Lerp(startRot, endRot, t);
                 yield return null;
             }
@@ -117,7 +125,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToChange);
 
                 // The curve output is treated as a fraction of the start-to-end distance and is
                 // not clamped. A curve that goes above 1 overshoots the end scale, and a value of
@@ -142,7 +150,7 @@ namespace Magic.Helpers {
                 // scale in place and resumes later without a jump. A null condition behaves like
                 // the plain version.
                 if(condition == null || condition()) {
-                    t = timeToChange > 0 ? time / timeToChange : float.PositiveInfinity;
+                    t = ElapsedRatio(time, timeToChange);
 
                     if(curveToFollow != null) {
                         Vector3 localEnd = (endScale - startScale);
@@ -166,7 +174,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToChange);
 
                 if(curveToFollow != null) {
                     float localEnd = (endValue - start);
@@ -188,7 +196,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToChange > 0 ? (Time.time - startTime) / timeToChange : float.PositiveInfinity;
+                t = ElapsedRatio(Time.time - startTime, timeToChange);
 
                 if(curveToFollow != null) {
                     Vector3 localEnd = (endScale - startScale);
@@ -255,7 +263,7 @@ namespace Magic.Helpers {
                         // t is recomputed per renderer, but every renderer reads the same clock
                         // within a frame, so they all share one value. An empty collection skips
                         // the fade but still deactivates.
-                        t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
+                        t = ElapsedRatio((realTime ? Time.unscaledTime : Time.time) - startTime, timeToFade);
                         // Only alpha is lerped. RGB is read back from the renderer each frame, so
                         // colour changes made elsewhere are kept.
                         rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
@@ -381,7 +389,7 @@ namespace Magic.Helpers {
 
                 while(t <= 1f) {
                     // Destroyed entries are skipped; t advances even when every entry is destroyed.
-                    t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
+                    t = ElapsedRatio((realTime ? Time.unscaledTime : Time.time) - startTime, timeToFade);
                     foreach(var rend in renderers) {
                         if(rend) {
                             rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
@@ -403,7 +411,7 @@ namespace Magic.Helpers {
                 float t = 0f;
 
                 while(t <= 1f) {
-                    t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
+                    t = ElapsedRatio((realTime ? Time.unscaledTime : Time.time) - startTime, timeToFade);
                     foreach(var rend in renderers) {
                         if(rend) {
                             rend.color = Color.Lerp(new Color(rend.color.r, rend.color.g, rend.color.b, startingAlpha), new Color(rend.color.r, rend.color.g, rend.color.b, newAlpha), t);
@@ -424,7 +432,7 @@ namespace Magic.Helpers {
 
                 while(t <= 1f) {
                     foreach(var rend in renderers) {
-                        t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
+                        t = ElapsedRatio((realTime ? Time.unscaledTime : Time.time) - startTime, timeToFade);
                         // Reading material creates a per-renderer material instance, so the fade
                         // does not touch the shared material.
                         rend.material.color = Color.Lerp(new Color(rend.material.color.r, rend.material.color.g, rend.material.color.b, startingAlpha), new Color(rend.material.color.r, rend.material.color.g, rend.material.color.b, newAlpha), t);
@@ -444,7 +452,7 @@ namespace Magic.Helpers {
                 float t = 0f;
 
                 while(t <= 1f) {
-                    t = timeToFade > 0 ? (Time.time - startTime) / timeToFade : float.PositiveInfinity;
+                    t = ElapsedRatio(Time.time - startTime, timeToFade);
                     mat.SetFloat(paramID, Mathf.Lerp(startingAlpha, newAlpha, t));
                     yield return null;//Wait for this frame to finish
                 }
@@ -456,7 +464,7 @@ namespace Magic.Helpers {
             float t = 0f;
 
             while(t <= 1f) {
-                t = timeToFade > 0 ? ((realTime ? Time.unscaledTime : Time.time) - startTime) / timeToFade : float.PositiveInfinity;
+                t = ElapsedRatio((realTime ? Time.unscaledTime : Time.time) - startTime, timeToFade);
                 txt.color = Color.Lerp(new Color(txt.color.r, txt.color.g, txt.color.b, startingAlpha), new Color(txt.color.r, txt.color.g, txt.color.b, newAlpha), t);
                 yield return realTime ? waitRealTime : null;//Wait for this frame to finish
             }
@@ -476,7 +484,7 @@ namespace Magic.Helpers {
             // timeToFade.
             if(startingWeight != newWeight) {
                 while(t <= 1f) {
-                    t = timeToFade > 0 ? (Time.time - startTime) / timeToFade : float.PositiveInfinity;
+                    t = ElapsedRatio(Time.time - startTime, timeToFade);
                     animator.SetLayerWeight(layer, Mathf.Lerp(startingWeight, newWeight, t));
                     yield return null;//Wait for this frame to finish
                 }

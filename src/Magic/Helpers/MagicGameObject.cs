@@ -385,16 +385,7 @@ namespace Magic.Helpers
 
         public static void Destroy(GameObject go, bool allowDestroyingAsset = false)
         {
-            // Object.Destroy is not allowed outside play mode, so edit-mode calls destroy
-            // immediately instead.
-            if (Application.isPlaying)
-            {
-                UnityEngine.Object.Destroy(go);
-            }
-            else
-            {
-                UnityEngine.Object.DestroyImmediate(go, allowDestroyingAsset);
-            }
+            Destroy((UnityEngine.Object)go, allowDestroyingAsset);
         }
 
         /// <summary>
@@ -509,17 +500,18 @@ namespace Magic.Helpers
             toChange.localScale = newScale;
         }
 
-        public static void Destroy(UnityEngine.Object go)
+        public static void Destroy(UnityEngine.Object go, bool allowDestroyingAsset = true)
         {
             // Object.Destroy is not allowed outside play mode, so edit-mode calls destroy
-            // immediately instead. The true argument also permits destroying assets.
+            // immediately instead. allowDestroyingAsset, true by default here, also permits
+            // destroying assets.
             if (Application.isPlaying)
             {
                 UnityEngine.Object.Destroy(go);
             }
             else
             {
-                UnityEngine.Object.DestroyImmediate(go, true);
+                UnityEngine.Object.DestroyImmediate(go, allowDestroyingAsset);
             }
         }
 
