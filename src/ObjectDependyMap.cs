@@ -46,26 +46,24 @@ public abstract class ObjectDependyMap<TKey, TValue> : Dictionary<TKey, TValue>,
     protected List<ObjectDependency<TKey, TValue>> serializedEntries = new List<ObjectDependency<TKey, TValue>>();
 
     /// <summary>
-    /// The map is emptied first, then filled by the method named Serialize, which copies the stored
-    /// pairs back in; the names read swapped.
+    /// The map is emptied first, then Deserialize copies the stored pairs back in.
     /// </summary>
     public void OnAfterDeserialize()
     {
         Clear();
-        Serialize();
+        Deserialize();
     }
 
     /// <summary>
-    /// The pair list is emptied first, then the method named Deserialize copies the current entries
-    /// into it.
+    /// The pair list is emptied first, then Serialize copies the current entries into it.
     /// </summary>
     public void OnBeforeSerialize()
     {
         serializedEntries.Clear();
-        Deserialize();
+        Serialize();
     }
 
-    protected virtual void Deserialize()
+    protected virtual void Serialize()
     {
         foreach (var pair in this)
         {
@@ -73,7 +71,7 @@ public abstract class ObjectDependyMap<TKey, TValue> : Dictionary<TKey, TValue>,
         }
     }
 
-    protected virtual void Serialize()
+    protected virtual void Deserialize()
     {
         for (int i = 0; i < serializedEntries.Count; i++)
         {
