@@ -449,7 +449,7 @@ namespace Magic.Helpers
         }
         
         
-        // Linq OrderBy sort equivalent to blipblop.Sort((a,b) => a.Equals(b) ? 0 : a.p < b.p ? -1 : 1);
+        // Linq OrderBy sort equivalent to me.Sort((a,b) => a.Equals(b) ? 0 : a.p < b.p ? -1 : 1);
         /// <summary>
         ///  Sorts the list in ascending p-value order.
         /// </summary>
@@ -458,16 +458,15 @@ namespace Magic.Helpers
             // Selection sort in place: it mutates and returns the same list and calls the
             // predicate O(n²) times. It is not stable, since equal keys can be reordered by the
             // swaps.
-            var blipblop = me;
-            for (int i = 0, ilen = blipblop.Count, ilenm1 = ilen - 1; i < ilenm1; ++i)
+            for (int i = 0, ilen = me.Count, ilenm1 = ilen - 1; i < ilenm1; ++i)
             {
-                float min = predicate(blipblop[i]);
-                // holding i as min_i, i.e., the index number for the lowest p. That is under the assumption that blipblop[i] has the lowest p.
+                float min = predicate(me[i]);
+                // holding i as min_i, i.e., the index number for the lowest p. That is under the assumption that me[i] has the lowest p.
                 int min_i = i;
                 // Next, run through the rest (i+1 ... length) in order to find out what the actual min value index is
                 for (int j = i + 1; j < ilen; ++j)
                 {
-                    float val = predicate(blipblop[j]);
+                    float val = predicate(me[j]);
                     if (val < min)
                     {
                         // Then set the updated min value and corresponding index'
@@ -478,12 +477,12 @@ namespace Magic.Helpers
                 
                 // rearranging the values; placing the lowest p at the beginning part and pushing the higher ones to the end
                 // index i holds the lowest value afterwards
-                T t = blipblop[min_i];
-                blipblop[min_i] = blipblop[i];
-                blipblop[i] = t;
+                T t = me[min_i];
+                me[min_i] = me[i];
+                me[i] = t;
             }
 
-            return blipblop;
+            return me;
         }
         
         /// <summary>
@@ -592,21 +591,18 @@ namespace Magic.Helpers
         
         /// <summary>
         /// Mutates the list in place. Each pass moves the smallest remaining key to position i,
-        /// working from the end, so the list ends in descending order. Assigning me at the end has
-        /// no effect on the caller.
+        /// working from the end, so the list ends in descending order.
         /// </summary>
         public static void OrderByDescendingCustom<T>(this List<T> me, Func<T, float> predicate)
         {
-            var blipblop = me;
-            
-            for (int i = blipblop.Count - 1; i > 0; --i)
+            for (int i = me.Count - 1; i > 0; --i)
             {
-                float max = predicate(blipblop[i]);
+                float max = predicate(me[i]);
                 int max_i = i;
                 
                 for (int j = i - 1; j >= 0; --j)
                 {
-                    float val = predicate(blipblop[j]);
+                    float val = predicate(me[j]);
                     if (val < max)
                     {
                         max = val;
@@ -614,28 +610,25 @@ namespace Magic.Helpers
                     }
                 }
 
-                T t = blipblop[max_i];
-                blipblop[max_i] = blipblop[i];
-                blipblop[i] = t;
+                T t = me[max_i];
+                me[max_i] = me[i];
+                me[i] = t;
             }
-
-            me = blipblop;
         }
         
         /// <summary>
         /// Sorts the array in place and returns the same instance, not a copy.
         /// </summary>
-        public static T[] OrderByCustom<T>(this T[] me, Func<T, float> predicate) // Linq OrderBy sort equivalent to blipblop.Sort((a,b) => a.Equals(b) ? 0 : a.p < b.p ? -1 : 1);
+        public static T[] OrderByCustom<T>(this T[] me, Func<T, float> predicate) // Linq OrderBy sort equivalent to me.Sort((a,b) => a.Equals(b) ? 0 : a.p < b.p ? -1 : 1);
         {
-            var blipblop = me;
-            for (int i = 0, ilen = blipblop.Length, ilenm1 = ilen - 1; i < ilenm1; ++i)
+            for (int i = 0, ilen = me.Length, ilenm1 = ilen - 1; i < ilenm1; ++i)
             {
-                float min = predicate(blipblop[i]);
+                float min = predicate(me[i]);
                 int min_i = i;
                 
                 for (int j = i + 1; j < ilen; ++j)
                 {
-                    float val = predicate(blipblop[j]);
+                    float val = predicate(me[j]);
                     if (val < min)
                     {
                         min = val;
@@ -643,12 +636,12 @@ namespace Magic.Helpers
                     }
                 }
                 
-                T t = blipblop[min_i];
-                blipblop[min_i] = blipblop[i];
-                blipblop[i] = t;
+                T t = me[min_i];
+                me[min_i] = me[i];
+                me[i] = t;
             }
 
-            return blipblop;
+            return me;
         }
         
         /// <summary>
