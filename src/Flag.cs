@@ -95,7 +95,7 @@ public class Flag : ScriptableObject, IDatabaseSaved, Sirenix.OdinInspector.ISea
 
         Flag otherFlag = obj as Flag;
         if (otherFlag != null)
-            return ((int)(this.UniqueID + myOffset)).CompareTo(otherFlag.UniqueID + otherOffset);
+            return (this.UniqueID + myOffset).CompareTo(otherFlag.UniqueID + otherOffset);
         else
             return 0;
     }

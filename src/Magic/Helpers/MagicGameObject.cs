@@ -62,7 +62,7 @@ namespace Magic.Helpers
         /// </summary>
         public static void AddUniqueList<T, O>(this T list, O objectToAdd) where T : List<O>
         {
-            if (!((List<O>) list).ContainsCustom<O>(objectToAdd))
+            if (!list.ContainsCustom<O>(objectToAdd))
             {
                 list.Add(objectToAdd);
             }
@@ -133,7 +133,7 @@ namespace Magic.Helpers
         {
             for (int i = 0; i < objectsToAdd.Count; i++)
             {
-                if (!((List<O>) list).ContainsCustom<O>(objectsToAdd[i]))
+                if (!list.ContainsCustom<O>(objectsToAdd[i]))
                 {
                     list.Add(objectsToAdd[i]);
                 }
@@ -147,7 +147,7 @@ namespace Magic.Helpers
         {
             for (int i = 0; i < objectsToAdd.Length; i++)
             {
-                if (!((List<O>) list).ContainsCustom<O>(objectsToAdd[i]))
+                if (!list.ContainsCustom<O>(objectsToAdd[i]))
                 {
                     list.Add(objectsToAdd[i]);
                 }
@@ -168,9 +168,9 @@ namespace Magic.Helpers
 
         public static void AddUniqueHashSet<U, V>(this U hashSet, V objectToAdd) where U : HashSet<V>
         {
-            if (!((HashSet<V>) hashSet).Contains(objectToAdd))
+            if (!hashSet.Contains(objectToAdd))
             {
-                ((HashSet<V>) hashSet).Add(objectToAdd);
+                hashSet.Add(objectToAdd);
             }
         }
 
@@ -695,10 +695,10 @@ namespace Magic.Helpers
         {
             // GetComponent also matches subclasses of T, so an existing derived component is
             // returned rather than a new T being added.
-            T c = go.GetComponent<T>() as T;
+            T c = go.GetComponent<T>();
             if (c == null)
             {
-                c = go.AddComponent<T>() as T;
+                c = go.AddComponent<T>();
             }
 
             return c;
@@ -706,10 +706,10 @@ namespace Magic.Helpers
 
         public static T GetOrAddComponent<T>(this GameObject go) where T : Component
         {
-            T c = go.GetComponent<T>() as T;
+            T c = go.GetComponent<T>();
             if (c == null)
             {
-                c = go.AddComponent<T>() as T;
+                c = go.AddComponent<T>();
             }
 
             return c;

@@ -178,7 +178,7 @@ namespace Magic.Helpers
                     
                     var offset = (Vector3) normals[i].normalized * sign;
                     
-                    points3.Add(points3[i] + (Vector3) ((offset * param.featherOffset) * (featherSizes == null ? 1f : featherSizes[i])));
+                    points3.Add(points3[i] + (offset * param.featherOffset) * (featherSizes == null ? 1f : featherSizes[i]));
                     
                     colors.Add(zeroAlphaColor);
                 }
