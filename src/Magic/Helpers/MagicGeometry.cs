@@ -390,18 +390,16 @@ namespace Magic.Helpers
 
         public static bool isInsideBoundingSquare(Vector2 cornerA, Vector2 cornerB, Vector2 point)
         {
-            // Despite these names, the first pair holds the x range and the second pair holds the
-            // y range.
-            float minimumYIntentionOfThePerson = cornerA.x < cornerB.x ? cornerA.x : cornerB.x;
-            float maximumYIntentionOfThePerson = cornerA.x > cornerB.x ? cornerA.x : cornerB.x;
+            float minimumXIntentionOfThePerson = cornerA.x < cornerB.x ? cornerA.x : cornerB.x;
+            float maximumXIntentionOfThePerson = cornerA.x > cornerB.x ? cornerA.x : cornerB.x;
 
-            float maximumXIntentionOfThePerson = cornerA.y > cornerB.y ? cornerA.y : cornerB.y;
-            float minimumXIntentionOfThePerson = cornerA.y < cornerB.y ? cornerA.y : cornerB.y;
+            float maximumYIntentionOfThePerson = cornerA.y > cornerB.y ? cornerA.y : cornerB.y;
+            float minimumYIntentionOfThePerson = cornerA.y < cornerB.y ? cornerA.y : cornerB.y;
 
-            if (point.x < minimumYIntentionOfThePerson) return false;
-            if (point.x > maximumYIntentionOfThePerson) return false;
-            if (point.y > maximumXIntentionOfThePerson) return false;
-            if (point.y < minimumXIntentionOfThePerson) return false;
+            if (point.x < minimumXIntentionOfThePerson) return false;
+            if (point.x > maximumXIntentionOfThePerson) return false;
+            if (point.y > maximumYIntentionOfThePerson) return false;
+            if (point.y < minimumYIntentionOfThePerson) return false;
 
             return true;
         }
